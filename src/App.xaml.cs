@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace PowerPilot;
+
+public partial class App : Application
+{
+}
