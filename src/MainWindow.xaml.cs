@@ -153,7 +153,7 @@ public partial class MainWindow : Window
                 schedule.Days = DayChoices.Children.OfType<ToggleButton>().Where(b => b.IsChecked == true).Select(b => (string)b.Content).ToList();
                 if (schedule.Days.Count == 0) { AppPromptWindow.ShowInfo(this, "Choose a day", "Pick at least one day for a weekly schedule."); return; }
             }
-            var timePicker = new TimePickerWindow(DateTime.Now.ToString("HH:mm")) { Owner = this };
+            var timePicker = new TimePickerWindow(DateTime.Now.ToString("HH:mm", CultureInfo.InvariantCulture)) { Owner = this };
             if (timePicker.ShowDialog() != true) return;
             schedule.Time = timePicker.SelectedTime;
             if (schedule.Repeat == "Once")
