@@ -13,16 +13,14 @@ public partial class AppPromptWindow : Window
     /// </summary>
     public static void ShowInfo(Window owner, string title, string message)
     {
-        var dialog = new AppPromptWindow(owner, title, message, false, false);
-        dialog.ShowDialog();
+        new AppPromptWindow(owner, title, message, false, false).ShowDialog();
     }
 
     public static bool Confirm(Window owner, string title, string message)
     {
-        var dialog = new AppPromptWindow(owner, title, message, true, true);
         // ShowDialog returns null or false when closed without confirming; only an explicit
         // Continue counts as consent.
-        return dialog.ShowDialog() == true;
+        return new AppPromptWindow(owner, title, message, true, true).ShowDialog() == true;
     }
 
     /// <summary>
